@@ -26,7 +26,10 @@ namespace FinsCom
             _FrameSend.Class = new byte[3];
             _FrameSend.WaferID = new byte[10];
 
-            _baseFins = new UdpFins(finsNode, serverNode);
+            if (FinsSettings.NetWorkType == NetWorkType.Tcp)
+                _baseFins = new TcpFins();
+            else
+                _baseFins = new UdpFins(finsNode, serverNode);
         }
 
         /// <summary>

@@ -7,7 +7,7 @@ namespace FinsCom
         UdpImitateFins
     }
 
-    public class FinsSettings
+    public partial class FinsSettings
     {
         public string FinsLocalIP;
         public int FinsPortLocal;
@@ -17,10 +17,6 @@ namespace FinsCom
 
         public FinsArea AreaRecv;      // 同PLC交换WaferID的存储区域。
         public FinsArea AreaSend;
-
-        public int StartRecvAddr;
-        public int StartSendAddr;
-        public int TransOkAddr;
 
         public bool TestCom;
 

@@ -82,7 +82,7 @@ namespace FinsCom
 
             _window.BeginInvoke(new Action(() =>
             {
-                byte camid = (byte)(CamId == SendedEventType.InspectionCam ? 0 : 1);
+                byte camid = (byte)(CamId == SendedEventType.PositionCam ? 0 : 1);
                 if (CamId == SendedEventType.InspectionCam)
                 {
                     _window.lblInspectionResult.Text = "RES = 1;" + "\n"

@@ -2,7 +2,7 @@ using System.Xml.Serialization;
 
 namespace FinsCom
 {
-    public class FinsSettings
+    public partial class FinsSettings
     {
         public bool UseSimulator;
         public bool UseImitateFins;     //模擬UDP情報
