@@ -94,7 +94,7 @@ namespace FinsPlc
             if (words.Length == 2 && words[1].Length < 4)
             {
                 int count = int.Parse(words[1]);
-                _log.WriteLine("D{0} {1}", addr, string.Join(" ", Dm.Skip(addr).Take(count).Select(w => w.ToString("X4"))));
+                _log.WriteLine("D{0} {1}", addr, Words(addr, count));
             }
             else
             {
@@ -111,6 +111,14 @@ namespace FinsPlc
             {
                 words.CopyTo(Dm, addr);
             }
+        }
+
+        /// <summary>
+        /// count words from D[addr] on, in hex
+        /// </summary>
+        private string Words(int addr, int count)
+        {
+            return string.Join(" ", Dm.Skip(addr).Take(count).Select(w => w.ToString("X4")));
         }
 
         #region Communication
@@ -242,7 +250,7 @@ namespace FinsPlc
                     {
                         Dm[addr + i] = (ushort)((request[at + 18 + 2 * i] << 8) + request[at + 19 + 2 * i]);
                     }
-                    _log.WriteLine("D{0} <- {1}", addr, string.Join(" ", Dm.Skip(addr).Take(count).Select(w => w.ToString("X4"))));
+                    _log.WriteLine("D{0} <- {1}", addr, Words(addr, count));
                 }
                 else
                 {
