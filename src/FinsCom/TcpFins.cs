@@ -350,7 +350,7 @@ namespace FinsCom
                         break;
                     }
                     
-                    if (_recvData.Length < RevLen)
+                    if (_recvData.Length < RevLen || RevLen == 0)
                     {
                         result = false;
                         break;

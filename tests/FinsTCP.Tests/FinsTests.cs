@@ -2,7 +2,10 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
+using System.Threading.Tasks;
 using FinsCom;
 using FinsPlc;
 using Xunit;
@@ -184,6 +187,31 @@ namespace FinsTCP.Tests
             {
                 tcpFins.Close();
                 plc.Stop();
+            }
+        }
+
+        [Fact]
+        public void Connect_FailsWhenThePeerClosesAfterTheFrameHeader()
+        {
+            TcpListener peer = new TcpListener(IPAddress.Loopback, 19611);
+            peer.Start();
+            Task.Run(() =>
+            {
+                using (TcpClient client = peer.AcceptTcpClient())
+                {
+                    client.GetStream().Read(new byte[20], 0, 20);
+                    client.GetStream().Write(new byte[] { 0x46, 0x49, 0x4E, 0x53, 0, 0, 0, 16 }, 0, 8);
+                }
+            });
+            try
+            {
+                Task<bool> connect = Task.Run(() => new TcpFins().Connect("127.0.0.1", 19611));
+                Assert.True(connect.Wait(5000));
+                Assert.False(connect.Result);
+            }
+            finally
+            {
+                peer.Stop();
             }
         }
     }
