@@ -312,7 +312,7 @@ namespace FinsCom
         {
             hexString = hexString.Replace(" ", "");
             if ((hexString.Length % 2) != 0)
-            { hexString += " "; }
+            { hexString += "0"; }
 
             byte[] returnBytes = new byte[bytesSize];
 

@@ -83,6 +83,21 @@ namespace FinsTCP.Tests
         }
 
         [Fact]
+        public void PositionTrigger_TakesAnIdEditedToAnOddNumberOfDigits()
+        {
+            _sim.OnUi(() => _sim.Window.numCV1Time.Value = 100);
+            _sim.OnUi(() => _sim.Window.txtWaferID.Text = "31 32 33 34 35 36 37 38 39 30");
+            _sim.OnUi(() =>
+            {
+                _sim.Window.btnPositionTrigger.PerformClick();
+                return _sim.Window.txtWaferID.Text = "31 32 33 34 35 36 37 38 39 3";
+            });
+
+            Assert.Equal("1234567890", Wait.For(_sim.HalmData, x => true).WaferIdStr);
+            Wait.Until(() => _sim.OnUi(() => _sim.Window.txtWaferID.Text) == "31 32 33 34 35 36 37 38 39 31");
+        }
+
+        [Fact]
         public void OK_RaisesHandleOK()
         {
             _sim.OnUi(() => { ((Button)_sim.Window.Controls["btnOK"]).PerformClick(); return 0; });
