@@ -1,25 +1,40 @@
+using System.Xml.Serialization;
+
 namespace FinsCom
 {
-    public enum NetWorkType
-    {
-        Tcp,
-        Udp,
-        UdpImitateFins
-    }
-
     public partial class FinsSettings
     {
-        public string FinsLocalIP;
-        public int FinsPortLocal;
+        public bool UseSimulator;
+        public bool UseImitateFins;     //模擬UDP情報
 
-        public string FinsRemoteIP;
-        public int FinsPortRemote;
+        //コマンド送信間隔時間
+        public int UdpCommandIntervalTime;
 
-        public FinsArea AreaRecv;      // 同PLC交换WaferID的存储区域。
-        public FinsArea AreaSend;
+        //接続情報
+        public string FinsIP;
+        public int FinsPort;
+        public string LocalIP;
+        public int LocalPort;
 
-        public bool TestCom;
+        //読み取り開始アドレス
+        public int StartSendAddr;
+        public int TransOkAddr;
+        public int StartRecvAddr;
 
-        public NetWorkType NetWorkType;
+        public FinsSettings()
+        {
+            this.UseSimulator = false;
+            this.UseImitateFins = false;
+            this.UdpCommandIntervalTime = 15;
+            this.FinsIP = "";
+            this.FinsPort = 0;
+            this.LocalIP = "";
+            this.LocalPort = 0;
+            this.StartSendAddr = 500;
+            this.TransOkAddr = 700;
+            this.StartRecvAddr = 600;
+        }
+
+        public static string FileName = "";
     }
 }
