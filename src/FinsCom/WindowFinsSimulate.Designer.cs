@@ -62,7 +62,7 @@ namespace FinsCom {
             this.btnInspectionTrigger.TabIndex = 0;
             this.btnInspectionTrigger.Text = "Inspaction Trigger";
             this.btnInspectionTrigger.UseVisualStyleBackColor = true;
-            this.btnInspectionTrigger.Click += new System.EventHandler(this.btnDetectionTrig_Click);
+            this.btnInspectionTrigger.Click += new System.EventHandler(this.btnInspectionTrigger_Click);
             // 
             // btnPositionTrigger
             // 
@@ -73,7 +73,7 @@ namespace FinsCom {
             this.btnPositionTrigger.TabIndex = 1;
             this.btnPositionTrigger.Text = "Position Trigger";
             this.btnPositionTrigger.UseVisualStyleBackColor = true;
-            this.btnPositionTrigger.Click += new System.EventHandler(this.btnLocationTrig_Click);
+            this.btnPositionTrigger.Click += new System.EventHandler(this.btnPositionTrigger_Click);
             // 
             // lblInspectionTransportOK
             // 

@@ -7,14 +7,14 @@ namespace FinsCom {
             InitializeComponent();
         }
 
-        private void btnDetectionTrig_Click(object sender, EventArgs e) {
+        private void btnInspectionTrigger_Click(object sender, EventArgs e) {
             if (!Check()) {
                 return;
             }
             ((FinsSimulate)FinsSimulate.GetInstance(false)).GetInspectionTrigger = true;
         }
 
-        private void btnLocationTrig_Click(object sender, EventArgs e) {
+        private void btnPositionTrigger_Click(object sender, EventArgs e) {
             if (!Check()) {
                 return;
             }
