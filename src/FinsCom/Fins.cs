@@ -18,7 +18,7 @@ namespace FinsCom
 
         private static Fins _instance;
 
-        private Fins(byte finsNode, byte serverNode)
+        private Fins(byte plcNode, byte pcNode)
         {
             _RecvByteLen = (ushort)Marshal.SizeOf(_FrameRecv);
             _SendByteLen = (ushort)Marshal.SizeOf(_FrameSend);
@@ -29,7 +29,7 @@ namespace FinsCom
             if (FinsSettings.NetWorkType == NetWorkType.Tcp)
                 _baseFins = new TcpFins();
             else
-                _baseFins = new UdpFins(finsNode, serverNode);
+                _baseFins = new UdpFins(plcNode, pcNode);
         }
 
         /// <summary>
@@ -196,14 +196,14 @@ namespace FinsCom
             _recvLoop = true;
 
             _recvThread = new Thread(
-                new System.Threading.ThreadStart(TcpRecvThread));
+                new System.Threading.ThreadStart(RecvThread));
             _recvThread.Start();
         }
 
         /// <summary>
         /// 接收线程处理
         /// </summary>
-        private void TcpRecvThread()
+        private void RecvThread()
         {   
             while (true)
             {

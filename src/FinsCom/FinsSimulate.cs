@@ -164,13 +164,13 @@ namespace FinsCom
             if (_recvLoop == false)
             {
                 _recvLoop = true;
-                _recvThread = new System.Threading.Thread(new System.Threading.ThreadStart(tcpRecvThread));
+                _recvThread = new System.Threading.Thread(new System.Threading.ThreadStart(recvThread));
                 _recvThread.Start();
             }
         }
 
         //トリガー受信スレッド
-        private void tcpRecvThread()
+        private void recvThread()
         {
             while (true)
             {
@@ -195,12 +195,12 @@ namespace FinsCom
                     if (LoopTrigger)
                     {
                         System.Threading.Thread.Sleep(CV1Time);   // CV1速さ
-                        _FrameRecv.WaferID_HalmData = strToToHexByte(WaferIdStr, 10);
+                        _FrameRecv.WaferID_HalmData = strToHexByte(WaferIdStr, 10);
                         Trig_Callback_HalmData?.Invoke(null, new WaferInfoArgs(_FrameRecv.WaferID_HalmData, BinNumber));
 
                         //Wafer ID 更新。 テストの為に、
                         System.Threading.Thread.Sleep(PhotoTime);  // Location 処理時間
-                        _FrameRecv.WaferID_ELCamera = strToToHexByte(WaferIdStr, 10);
+                        _FrameRecv.WaferID_ELCamera = strToHexByte(WaferIdStr, 10);
                         Trig_Callback_ELCamera?.Invoke(null, new WaferInfoArgs(_FrameRecv.WaferID_ELCamera, BinNumber));
 
                         System.Threading.Thread.Sleep(CV2Time);   // CV2速さ
@@ -221,7 +221,7 @@ namespace FinsCom
                         {
                             GetLocationTrigger = false;
 
-                            _FrameRecv.WaferID_HalmData = strToToHexByte(WaferIdStr, 10);
+                            _FrameRecv.WaferID_HalmData = strToHexByte(WaferIdStr, 10);
                             Trig_Callback_HalmData?.Invoke(null, new WaferInfoArgs(_FrameRecv.WaferID_HalmData, BinNumber));
 
                             System.Threading.Thread.Sleep(PhotoTime);    // Location 処理時間
@@ -233,7 +233,7 @@ namespace FinsCom
                         {
                             GetInspectionTrigger = false;
 
-                            _FrameRecv.WaferID_ELCamera = strToToHexByte(WaferIdStr, 10);
+                            _FrameRecv.WaferID_ELCamera = strToHexByte(WaferIdStr, 10);
                             Trig_Callback_ELCamera?.Invoke(null, new WaferInfoArgs(_FrameRecv.WaferID_ELCamera, BinNumber));
 
                             System.Threading.Thread.Sleep(CV2Time);   // CV2速さ
@@ -245,7 +245,7 @@ namespace FinsCom
                         {
                             _window.Invoke(new Action(() =>
                             {
-                                byte[] ary2 = strToToHexByte(WaferIdStr, 10);
+                                byte[] ary2 = strToHexByte(WaferIdStr, 10);
                                 byte[] arry = IncreaseByteArray(ary2);
                                 _window.txtWaferID.Text = BytesToString(arry).TrimEnd();
                             }));
@@ -308,7 +308,7 @@ namespace FinsCom
         /// </summary>
         /// <param name="hexString"></param>
         /// <returns></returns>
-        private static byte[] strToToHexByte(string hexString, int bytesSize)
+        private static byte[] strToHexByte(string hexString, int bytesSize)
         {
             hexString = hexString.Replace(" ", "");
             if ((hexString.Length % 2) != 0)

@@ -37,7 +37,7 @@ namespace FinsCom
         public event EventHandler<WaferInfoArgs> Trig_Callback_Handle;
         public event EventHandler<WaferInfoArgs> Trig_Callback_HalmBIN;
 
-        private ImitateFins(byte finsNode, byte serverNode) {
+        private ImitateFins(byte plcNode, byte pcNode) {
             _RecvByteLen = (ushort)Marshal.SizeOf(_FrameRecv);
             _SendByteLen = (ushort)Marshal.SizeOf(_FrameSend);
             _FrameSend.TBEArray1 = new byte[7];
@@ -104,12 +104,12 @@ namespace FinsCom
         private void StartRecvThread() {
             if (!_recvLoop) {
                 _recvLoop = true;
-                _recvThread = new Thread(TcpRecvThread);
+                _recvThread = new Thread(RecvThread);
                 _recvThread.Start();
             }
         }
 
-        private void TcpRecvThread() {
+        private void RecvThread() {
             while (true) {
                 if (!_recvLoop) {
                     _udpImitateFins.Close();
