@@ -328,7 +328,7 @@ namespace FinsCom
 
             int WaitLen = 2100; // 本次应该接收的字节数
 
-            int FissLen = 0;  // 一个Fins Frame的字节数
+            int FinsLen = 0;  // 一个Fins Frame的字节数
 
             int TestTimes = 0;
             
@@ -376,18 +376,18 @@ namespace FinsCom
                         }
                     }
 
-                    FissLen = (_recvData[4] << 24) + (_recvData[5] << 16) + (_recvData[6] << 8) + _recvData[7] + 8;
-                    FrameLen = FissLen;
+                    FinsLen = (_recvData[4] << 24) + (_recvData[5] << 16) + (_recvData[6] << 8) + _recvData[7] + 8;
+                    FrameLen = FinsLen;
 
                     // Frame接收完毕。
-                    if (TotalRecvLen == FissLen)
+                    if (TotalRecvLen == FinsLen)
                     {
                         result = true;
                         break;
                     }
-                    else if (TotalRecvLen < FissLen)
+                    else if (TotalRecvLen < FinsLen)
                     {
-                        WaitLen = FissLen - TotalRecvLen;
+                        WaitLen = FinsLen - TotalRecvLen;
                     }
                     else
                     {

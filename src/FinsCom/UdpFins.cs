@@ -6,10 +6,10 @@ namespace FinsCom
 {
     class UdpFins : BaseFins
     {
-        public UdpFins(byte FinsNode, byte ServerNode)
+        public UdpFins(byte plcNode, byte pcNode)
         {
-            _serverNode = FinsNode;
-            _clientNode = ServerNode;
+            _serverNode = plcNode;
+            _clientNode = pcNode;
         }
 
         public override bool Connect(string ipAddrRemote, int portRemote, string ipAddrLocal, int portLocal)
