@@ -41,7 +41,7 @@ namespace FinsCom
             _RecvByteLen = (ushort)Marshal.SizeOf(_FrameRecv);
             _SendByteLen = (ushort)Marshal.SizeOf(_FrameSend);
             _FrameSend.TBEArray1 = new byte[7];
-            _FrameSend.TBEArray2 = new byte[22];
+            _FrameSend.TBEArray2 = new byte[21];
             _FrameSend.WaferID = new byte[10];
             _FrameSend.TBEArray3 = new byte[84];
             _udpImitateFins = new UdpImitateFins();
@@ -59,7 +59,7 @@ namespace FinsCom
 
         public void SetTransportOK(SendedEventType CamId) {
             bool bRes;
-            _udpImitateFins.UpdateDataRead(true, 1, 1, 0, 0, null, _RecvByteLen, out bRes);
+            _udpImitateFins.UpdateDataRead(true, 1, 1, 0, 0, null, _SendByteLen, out bRes);
         }
 
         public void SetWaferResult(SendedEventType CamId, byte[] WaferIdAry,
@@ -71,14 +71,14 @@ namespace FinsCom
                     Class1 = 1;
                 else
                     Class1 = 2;
-                _udpImitateFins.UpdateDataRead(true, 1, 2, 0, Class1, WaferIdAry, _RecvByteLen, out bRes);
+                _udpImitateFins.UpdateDataRead(true, 1, 2, 0, Class1, WaferIdAry, _SendByteLen, out bRes);
             } else if (CamId == SendedEventType.PCSoftRunningStatus) {
                 if (softRunning == 0)
                     softRunning = 2;
-                _udpImitateFins.UpdateDataRead(true, 1, 0, (byte)softRunning, 0, WaferIdAry, _RecvByteLen, out bRes);
+                _udpImitateFins.UpdateDataRead(true, 1, 0, (byte)softRunning, 0, WaferIdAry, _SendByteLen, out bRes);
                 Thread.Sleep(Fins.FinsSettings.UdpCommandIntervalTime);
                 //精简指令
-                _udpImitateFins.UpdateDataRead(true, 1, 3, 0, 0, preWaferID, _RecvByteLen, out bRes);
+                _udpImitateFins.UpdateDataRead(true, 1, 3, 0, 0, preWaferID, _SendByteLen, out bRes);
             }
         }
 
@@ -122,13 +122,13 @@ namespace FinsCom
                     continue;
                 }
                 _FrameRecv = (ImitateFinsRecv)Memcpy.ByteToStruct(retData, typeof(ImitateFinsRecv));
-                if (1 == _FrameRecv.CMD) { //启动指令
+                if ((byte)Flag.CmdTrig == _FrameRecv.CMD) { //启动指令
                     Thread.Sleep(Fins.FinsSettings.UdpCommandIntervalTime);
                     //精简指令
-                    _udpImitateFins.UpdateDataRead(true, 1, 3, 0, 0, preWaferID, _RecvByteLen, out bres);
+                    _udpImitateFins.UpdateDataRead(true, 1, 3, 0, 0, preWaferID, _SendByteLen, out bres);
                     Thread.Sleep(Fins.FinsSettings.UdpCommandIntervalTime);
                     //写WaferID
-                    _udpImitateFins.UpdateDataRead(true, 1, 0, 0, 0, _FrameRecv.WaferID, _RecvByteLen, out bres);
+                    _udpImitateFins.UpdateDataRead(true, 1, 0, 0, 0, _FrameRecv.WaferID, _SendByteLen, out bres);
                     short bin = _FrameRecv.TBEArray2[0];
                     if (Trig_Callback_ELCamera != null) {
                         Trig_Callback_ELCamera(null, new WaferInfoArgs(_FrameRecv.WaferID, bin));

@@ -34,7 +34,6 @@ namespace FinsCom
 
         protected override bool ReadMemoryArea(bool issend, byte cmd, byte status,byte class1,byte class2,byte[] waferID, ushort Length, ref byte[] data)
         {
-            int responseLen = 0; /// 应答帧长度。
             try
             {
                 int FrameLen = 0;
@@ -42,16 +41,16 @@ namespace FinsCom
                 {
                     Array.Clear(_sendData, 0, _sendData.Length);
 
-                    _sendData[1] = cmd;
-                    _sendData[2] = status;
-                    _sendData[11]= class1;
-                    _sendData[12] = class2;
+                    _sendData[(int)SendCmdAddress.CMD] = cmd;
+                    _sendData[(int)SendCmdAddress.Status] = status;
+                    _sendData[(int)SendCmdAddress.Class1] = class1;
+                    _sendData[(int)SendCmdAddress.Class2] = class2;
 
                     if (waferID != null)
                     {
                         for (int i = 0; i < 10; i++)
                         {
-                            _sendData[34 + i] = waferID[i];
+                            _sendData[(int)SendCmdAddress.WaferID + i] = waferID[i];
                         }
                     }
 
@@ -66,7 +65,6 @@ namespace FinsCom
                     {return false;}
                 }
 
-                responseLen = FrameLen;
                 for (int i = 0; i < FrameLen; i++)
                 {
                     data[i] = _recvData[i];
