@@ -243,7 +243,7 @@ namespace FinsCom
                         // 对准开扫推EL，ID读取错误时清零
                         if ((byte)Flag.CmdTrig == _FrameRecv.TRG_ELCamera)
                         {
-                            _baseFins.UpdateDataWriteBit(start, (byte)8, (byte)Flag.StatusPhotoing);
+                            _baseFins.UpdateDataWriteBit(start, 8, (byte)Flag.StatusPhotoing);
                             Trig_Callback_ELCamera?.Invoke(null, new WaferInfoArgs(_FrameRecv.WaferID_ELCamera, _FrameRecv.BinNum_ELCamera));
                         }
 

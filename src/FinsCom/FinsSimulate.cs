@@ -280,8 +280,7 @@ namespace FinsCom
         /// <returns></returns>
         public static string ByteToString(Byte InByte)
         {
-            String TmpString = String.Format("{0:X2} ", InByte);
-            return TmpString;
+            return String.Format("{0:X2} ", InByte);
         }
 
         /// <summary>

@@ -140,7 +140,6 @@ namespace FinsCom
 
         protected override bool ReadMemoryArea(FinsArea finsArea, ushort startAdd, ushort Length, ref byte[] data)
         {
-            int responseLen = 0; /// 应答帧长度。
             try
             {
                 int FrameLen = 0;
@@ -185,7 +184,6 @@ namespace FinsCom
                     return false;
                 }
 
-                responseLen = FrameLen;
                 for (int i = 0; i < FrameLen - 30; i++)
                 {
                     data[i] = _recvData[30 + i];

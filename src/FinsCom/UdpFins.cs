@@ -36,7 +36,6 @@ namespace FinsCom
 
         protected override bool ReadMemoryArea(FinsArea finsArea, ushort startAdd, ushort Length, ref byte[] data)
         {
-            int responseLen = 0; /// 应答帧长度。
             try
             {
                 int FrameLen = 0;
@@ -67,7 +66,6 @@ namespace FinsCom
 
                 if (!readAFrame(ref FrameLen)){return false;}
 
-                responseLen = FrameLen;
                 for (int i = 0; i < FrameLen - 14; i++)
                 {
                     data[i] = _recvData[14 + i];

@@ -94,7 +94,7 @@ namespace FinsCom {
         }
 
         private void txtWaferID_TextChanged(object sender, EventArgs e) {
-            ((FinsSimulate)FinsSimulate.GetInstance(false)).WaferIdStr = txtWaferID.Text.ToString();
+            ((FinsSimulate)FinsSimulate.GetInstance(false)).WaferIdStr = txtWaferID.Text;
         }
 
         private void WindowFinsSimulate_FormClosing(object sender, FormClosingEventArgs e) {
@@ -111,7 +111,7 @@ namespace FinsCom {
             numCV2Time.Value = FinsTCP.Properties.Settings.Default.CV2Time;
 
             //初始化模拟数据
-            ((FinsSimulate)FinsSimulate.GetInstance(false)).WaferIdStr = txtWaferID.Text.ToString();
+            ((FinsSimulate)FinsSimulate.GetInstance(false)).WaferIdStr = txtWaferID.Text;
             ((FinsSimulate)FinsSimulate.GetInstance(false)).BinNumber = (short)numericUpDown1.Value;
             ((FinsSimulate)FinsSimulate.GetInstance(false)).CV1Time = (short)numCV1Time.Value;
             ((FinsSimulate)FinsSimulate.GetInstance(false)).PhotoTime = (short)numPhotoTime.Value;
