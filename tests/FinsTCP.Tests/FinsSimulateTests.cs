@@ -9,7 +9,7 @@ using Xunit;
 namespace FinsTCP.Tests
 {
     /// <summary>
-    /// Job 4 as the caller runs it: FinsSimulate.GetInstance and Connect on a thread with a WinForms message loop.
+    /// The simulator as the caller runs it: FinsSimulate.GetInstance and Connect on a thread with a WinForms message loop.
     /// </summary>
     public class Simulator : IDisposable
     {

@@ -15,7 +15,7 @@ using Xunit;
 namespace FinsTCP.Tests
 {
     /// <summary>
-    /// Job 1 as the caller runs it: settings, GetInstance, the five events, Connect to the PLC stand-in over FINS/UDP.
+    /// The FINS/UDP link as the caller runs it: settings, GetInstance, the five events, Connect to the PLC stand-in over FINS/UDP.
     /// </summary>
     public class FinsLink : IDisposable
     {
@@ -159,7 +159,7 @@ namespace FinsTCP.Tests
     }
 
     /// <summary>
-    /// Job 2: TcpFins against the PLC stand-in over FINS/TCP.
+    /// The FINS/TCP link: TcpFins against the PLC stand-in over FINS/TCP.
     /// </summary>
     public class TcpFinsTests
     {

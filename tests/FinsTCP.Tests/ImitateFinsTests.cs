@@ -10,7 +10,7 @@ using Xunit;
 namespace FinsTCP.Tests
 {
     /// <summary>
-    /// Job 3 as the caller runs it: Fins.FinsSettings, ImitateFins.GetInstance, Connect to the loader stand-in.
+    /// The imitation FINS link as the caller runs it: Fins.FinsSettings, ImitateFins.GetInstance, Connect to the loader stand-in.
     /// </summary>
     public class LoaderLink : IDisposable
     {
