@@ -71,6 +71,7 @@ namespace FinsCom
         {
             lock (this._lockObj)
             {
+                sendData = (byte[])sendData.Clone();
                 Swap16(sendData);
                 if (this.WriteMemoryArea(FinsArea.Word_DM, startAddr, writeLenght, sendData, 0) == false)
                 {

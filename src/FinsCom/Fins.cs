@@ -128,6 +128,10 @@ namespace FinsCom
         /// <returns></returns>
         public bool Connect(string ipPLC, int portPLC, string ipLocal, int PortLocal)
         {
+            // 等待已关闭的接收线程释放旧连接
+            if (!_recvLoop && _recvThread != null && _recvThread != Thread.CurrentThread)
+                _recvThread.Join();
+
             if (_baseFins.Connect(ipPLC, portPLC, ipLocal, PortLocal))
             {
                 bool isSuccess;
@@ -142,7 +146,10 @@ namespace FinsCom
                     return true;
                 }
                 else
+                {
+                    _baseFins.Close();
                     return false;
+                }
             }
             else return false;
 
@@ -197,6 +204,7 @@ namespace FinsCom
 
             _recvThread = new Thread(
                 new System.Threading.ThreadStart(RecvThread));
+            _recvThread.IsBackground = true;
             _recvThread.Start();
         }
 

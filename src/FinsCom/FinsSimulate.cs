@@ -165,6 +165,7 @@ namespace FinsCom
             {
                 _recvLoop = true;
                 _recvThread = new System.Threading.Thread(new System.Threading.ThreadStart(recvThread));
+                _recvThread.IsBackground = true;
                 _recvThread.Start();
             }
         }

@@ -83,6 +83,10 @@ namespace FinsCom
         }
 
         public bool Connect(string ipPLC, int portPLC, string ipLocal, int PortLocal) {
+            //等待已关闭的接收线程释放旧连接
+            if (!_recvLoop && _recvThread != null && _recvThread != Thread.CurrentThread) {
+                _recvThread.Join();
+            }
             if (_udpImitateFins.Connect(ipPLC, portPLC, ipLocal, PortLocal)) {
                 bConnected = true;
                 //启动收取线程
@@ -105,6 +109,7 @@ namespace FinsCom
             if (!_recvLoop) {
                 _recvLoop = true;
                 _recvThread = new Thread(RecvThread);
+                _recvThread.IsBackground = true;
                 _recvThread.Start();
             }
         }

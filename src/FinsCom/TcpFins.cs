@@ -66,6 +66,7 @@ namespace FinsCom
             {
             }
 
+            _tcpClient.Close();
             return false;
         }
 

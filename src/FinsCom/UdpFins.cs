@@ -14,17 +14,21 @@ namespace FinsCom
 
         public override bool Connect(string ipAddrRemote, int portRemote, string ipAddrLocal, int portLocal)
         {
+            UdpClient udpClient = null;
             try
             {
                 _ipEPLocal = new IPEndPoint(IPAddress.Parse(ipAddrLocal), portLocal);
-                _udpClient = new UdpClient(_ipEPLocal);
+                _udpClient = udpClient = new UdpClient(_ipEPLocal);
                 _udpClient.Client.ReceiveTimeout = 1000;
 
                 _ipEPRemote = new IPEndPoint(IPAddress.Parse(ipAddrRemote), portRemote);
                 _udpClient.Connect(_ipEPRemote);         
             }
             catch
-            {return false;}
+            {
+                udpClient?.Close();
+                return false;
+            }
             return true;
         }
 

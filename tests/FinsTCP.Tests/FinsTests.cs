@@ -130,6 +130,41 @@ namespace FinsTCP.Tests
         }
 
         [Fact]
+        public void Reconnects_RightAfterClose_AfterAMistypedPlcAddress_AndAfterAPlcThatDoesNotAnswer()
+        {
+            _link.Fins.Close();
+            Assert.True(_link.Fins.Connect("127.0.0.1", FinsLink.PlcPort, "127.0.0.1", 19602));
+            _link.Fins.Close();
+            Assert.False(_link.Fins.Connect("127.0.0.1.1", FinsLink.PlcPort, "127.0.0.1", 19602));
+            AssertPortFree(19602);
+            _link.Plc.Stop();
+            try
+            {
+                Assert.False(_link.Fins.Connect("127.0.0.1", FinsLink.PlcPort, "127.0.0.1", 19602));
+                AssertPortFree(19602);
+            }
+            finally
+            {
+                _link.Plc.Start(FinsLink.PlcPort);
+            }
+            Assert.True(_link.Fins.Connect("127.0.0.1", FinsLink.PlcPort, "127.0.0.1", 19602));
+
+            _link.Plc.Write(600, 0x0001);
+            _link.Next("HalmData");
+        }
+
+        /// <summary>
+        /// Binds the local UDP port alone, as a failed Connect must leave it (Mono shares ports by default)
+        /// </summary>
+        internal static void AssertPortFree(int port)
+        {
+            using (Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp) { ExclusiveAddressUse = true })
+            {
+                socket.Bind(new IPEndPoint(IPAddress.Loopback, port));
+            }
+        }
+
+        [Fact]
         public void ELInvalidWhileByte5IsZero()
         {
             _link.Plc.Write(602, 0);
@@ -172,7 +207,9 @@ namespace FinsTCP.Tests
             try
             {
                 Assert.True(tcpFins.Connect("127.0.0.1", 19610));
-                Assert.True(tcpFins.UpdateDataWrite(100, 2, new byte[] { 0x34, 0x12, 0x78, 0x56 }));
+                byte[] words = { 0x34, 0x12, 0x78, 0x56 };
+                Assert.True(tcpFins.UpdateDataWrite(100, 2, words));
+                Assert.Equal(new byte[] { 0x34, 0x12, 0x78, 0x56 }, words);    // the caller's buffer keeps its order
                 Assert.True(tcpFins.UpdateDataWriteBit(102, 3, 1));
 
                 bool isSuccess;

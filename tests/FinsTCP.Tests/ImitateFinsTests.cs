@@ -77,6 +77,20 @@ namespace FinsTCP.Tests
             Assert.Equal("1 0 0 0 ABCDEFGHIJ", _link.NextFrame());
         }
 
+        [Fact]
+        public void Reconnects_RightAfterClose_AndAfterAMistypedLoaderAddress()
+        {
+            _link.Fins.Close();
+            Assert.True(_link.Fins.Connect("127.0.0.1", LoaderLink.LoaderPort, "127.0.0.1", LoaderLink.PcPort));
+            _link.Fins.Close();
+            Assert.False(_link.Fins.Connect("127.0.0.1.1", LoaderLink.LoaderPort, "127.0.0.1", LoaderLink.PcPort));
+            FinsTests.AssertPortFree(LoaderLink.PcPort);
+            Assert.True(_link.Fins.Connect("127.0.0.1", LoaderLink.LoaderPort, "127.0.0.1", LoaderLink.PcPort));
+
+            _link.Loader.Command("start 31 32 33 34 35 36 37 38 39 30 5");
+            Assert.Equal("1234567890", Wait.For(_link.ELCamera, x => true).WaferIdStr);
+        }
+
         [Theory]
         [InlineData(0, "1 2 0 1 ABCDEFGHIJ")]
         [InlineData(5, "1 2 0 2 ABCDEFGHIJ")]
